@@ -1,6 +1,5 @@
 using Microsoft.Office.Uc;
 using NLog;
-using SolvaRia.IMProvider.Delegators;
 using SolvaRia.IMProvider.EventData;
 using SolvaRia.IMProvider.Interfaces;
 using SolvaRia.Utils.Utils;

@@ -1,0 +1,10 @@
+using Microsoft.Office.Uc;
+using System.Runtime.InteropServices;
+
+namespace SolvaRia.IMProvider;
+
+[ClassInterface(ClassInterfaceType.None)]
+[ComVisible(true)]
+public class UcOfficeConversationManager : ConversationManager
+{
+}
