@@ -31,6 +31,11 @@ public class UcOfficeContactManager : ContactManager
     /// </summary>
     public static bool IsInstantMessagingEnabled { get; set; }
 
+    /// <summary>
+    /// How long CleanUp keeps a contact that nobody subscribes to.
+    /// </summary>
+    public static TimeSpan ContactRetentionTime { get; set; } = TimeSpan.FromMinutes(30);
+
     public event _IContactManagerEvents_OnSearchProviderStateChangedEventHandler OnSearchProviderStateChanged;
 
     internal UcOfficeContactManager(UcOfficeIntegration ucOfficeIntegration)
@@ -53,12 +58,17 @@ public class UcOfficeContactManager : ContactManager
 
     public ContactSubscription CreateSubscription()
     {
-        throw new NotImplementedException();
+        return new UcOfficeContactSubscription();
     }
 
+    /// <summary>
+    /// Searches the server for an email address and reports the contact, or null, to the callback.
+    /// </summary>
     public AsynchronousOperation Lookup(string lookupString, object contactsAndGroupsCallback, object state)
     {
-        throw new NotImplementedException();
+        UcOfficeAsyncOperation operation = new UcOfficeAsyncOperation(state);
+        _ = LookupAsync(StripSipPrefix(lookupString), contactsAndGroupsCallback, operation);
+        return operation;
     }
 
     internal async Task<Contact> GetContactByJabberIdFromServerAsync(string jabberId, bool isRefresh)
@@ -101,8 +111,26 @@ public class UcOfficeContactManager : ContactManager
         }
     }
 
+    /// <summary>
+    /// Drops the contacts that nobody subscribes to and that were last refreshed or unsubscribed
+    /// longer than ContactRetentionTime ago.
+    /// </summary>
     internal void CleanUp()
     {
+        foreach (var (jabberId, contact) in _contacts) {
+            if (contact.IsSubscribed == false && DateTime.Now - contact.UnSubscriptionTimestamp > ContactRetentionTime) {
+                _contacts.TryRemove(jabberId, out _);
+            }
+        }
+    }
+
+    private async Task LookupAsync(string email, object callback, UcOfficeAsyncOperation operation)
+    {
+        IUcOfficeUser user = await _ucOfficeIntegration.SearchUserAsync(email, SearchType.Email);
+        UcOfficeContact contact = user == null ? null : HoldContact(user, true);
+        operation.IsSucceeded = contact != null;
+        operation.IsCompleted = true;
+        (callback as IContactManagerCallback)?.OnLookup(this, contact, operation);
     }
 
     private UcOfficeContact HoldContact(IUcOfficeUser user, bool isRefresh)

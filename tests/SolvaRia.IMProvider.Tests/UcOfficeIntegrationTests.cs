@@ -130,4 +130,65 @@ public class UcOfficeIntegrationTests
             _controller.Actions);
         Assert.Null(automation.StartConversation(AutomationModalities.AutomationModality_IM, Array.Empty<string>(), null, null));
     }
+
+    [Fact]
+    public void CleanUpKeepsSubscribedAndRecentContactsAndDropsUnsubscribedOnes()
+    {
+        var manager = _client.ContactManager;
+        var bob = manager.GetContactByUri("sip:bob@example.org");
+        var carol = manager.GetContactByUri("sip:carol@example.org");
+        var subscription = manager.CreateSubscription();
+        subscription.AddContact(bob);
+        subscription.Subscribe(ContactSubscriptionRefreshRate.ContactSubscriptionRefreshRateHigh, new[] { ciAvailability });
+
+        _integration.CleanUp();
+        Assert.Same(carol, manager.GetContactByUri("sip:carol@example.org"));
+        try
+        {
+            UcOfficeContactManager.ContactRetentionTime = TimeSpan.Zero;
+            _integration.CleanUp();
+            Assert.Same(bob, manager.GetContactByUri("sip:bob@example.org"));
+            subscription.Unsubscribe();
+            _integration.CleanUp();
+        }
+        finally
+        {
+            UcOfficeContactManager.ContactRetentionTime = TimeSpan.FromMinutes(30);
+        }
+        _controller.Users[1] = Bob(TelephonyAvailability.Free);
+        var fromServer = manager.GetContactByUri("sip:bob@example.org");
+        Assert.NotSame(bob, fromServer);
+        Assert.Equal(ContactAvailability.ucAvailabilityFree, fromServer.GetContactInformation(ciAvailability));
+    }
+
+    [Fact]
+    public void LookupReportsAKnownAndAnUnknownEmailToTheCallback()
+    {
+        var callback = new LookupCallback();
+        var manager = _client.ContactManager;
+
+        var found = manager.Lookup("sip:BOB@mail.example.org", callback, "state");
+        Assert.True(found.IsCompleted && found.IsSucceeded);
+        Assert.Equal("state", found.AsyncState);
+        Assert.Same(found, callback.Operation);
+        Assert.Same(manager.GetContactByUri("sip:bob@example.org"), callback.Result);
+
+        var missing = manager.Lookup("nobody@mail.example.org", callback, null);
+        Assert.True(missing.IsCompleted);
+        Assert.False(missing.IsSucceeded);
+        Assert.Same(missing, callback.Operation);
+        Assert.Null(callback.Result);
+    }
+
+    private class LookupCallback : IContactManagerCallback
+    {
+        public object Result { get; private set; }
+        public AsynchronousOperation Operation { get; private set; }
+
+        public void OnLookup(ContactManager source, object lookupResult, AsynchronousOperation asyncOperation)
+        {
+            Result = lookupResult;
+            Operation = asyncOperation;
+        }
+    }
 }
