@@ -346,7 +346,8 @@ namespace SolvaRia.IMProvider
 
         private UcOfficeBitmap GetPresencePhoto()
         {
-            return null;
+            var avatar = _ucOfficeIntegration.GetAvatar(JabberId);
+            return avatar == null ? null : CreateOfficeBitmap(avatar);
         }
 
         private UcOfficeBitmap CreateOfficeBitmap(object avatar)

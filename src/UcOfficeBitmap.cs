@@ -12,8 +12,13 @@ public class UcOfficeBitmap : IStream
     private STATSTG _statStG;
     private byte[] _byteArray;
 
+    /// <summary>
+    /// Keeps the image file's bytes and describes them as a stream of that size.
+    /// </summary>
     internal UcOfficeBitmap(object image)
     {
+        _byteArray = (byte[])image;
+        _statStG = new STATSTG { cbSize = _byteArray.Length, type = 2 };
     }
 
     public void Clone(out IStream ppstm)

@@ -63,4 +63,6 @@ public class UcOfficeIntegration : IUCOfficeIntegration
 
     internal Task CreateMultiUserChatSessionAsync(string subject, List<string> jabberIds) =>
         _controller.CreateMultiUserChatSessionAsync(subject, jabberIds);
+
+    internal object GetAvatar(string jabberId) => _controller.GetAvatar(jabberId);
 }

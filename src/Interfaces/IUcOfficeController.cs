@@ -20,5 +20,10 @@ namespace SolvaRia.IMProvider.Interfaces
         public void PlaceCall(string phoneNumber);
         public void ShowChatSession(string jabberId);
         public Task CreateMultiUserChatSessionAsync(string subject, List<string> jabberIds);
+
+        /// <summary>
+        /// The user's picture as the image file's bytes; null when the user has none.
+        /// </summary>
+        public object GetAvatar(string jabberId);
     }
 }

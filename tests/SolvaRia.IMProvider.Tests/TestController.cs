@@ -12,10 +12,13 @@ internal class TestController : IUcOfficeController
     public string XmppDomain => "example.org";
     public List<TestUser> Users { get; } = new();
     public List<string> Actions { get; } = new();
+    public Dictionary<string, byte[]> Avatars { get; } = new();
 
     public Task<IUcOfficeUser> SearchUserAsync(string searchValue, SearchType searchType) =>
         Task.FromResult<IUcOfficeUser>(Users.FirstOrDefault(user => string.Equals(
             searchType == SearchType.Email ? user.Email : user.JabberId, searchValue, StringComparison.OrdinalIgnoreCase)));
+
+    public object GetAvatar(string jabberId) => Avatars.GetValueOrDefault(jabberId);
 
     public void PlaceCall(string phoneNumber) => Actions.Add($"call {phoneNumber}");
 

@@ -1,5 +1,7 @@
 using Microsoft.Office.Uc;
 using SolvaRia.IMProvider.Models;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
 using Xunit;
 using static Microsoft.Office.Uc.ContactInformationType;
 
@@ -178,6 +180,29 @@ public class UcOfficeIntegrationTests
         Assert.False(missing.IsSucceeded);
         Assert.Same(missing, callback.Operation);
         Assert.Null(callback.Result);
+    }
+
+    [Fact]
+    public void ThePhotoIsAStreamOfTheAvatarsBytes()
+    {
+        byte[] avatar = { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
+        _controller.Avatars["bob@example.org"] = avatar;
+
+        var photo = (IStream)_client.ContactManager.GetContactByUri("sip:bob@example.org").GetContactInformation(ciPhotoBitmap);
+        photo.Stat(out STATSTG stat, 0);
+        var buffer = new byte[stat.cbSize];
+        IntPtr read = Marshal.AllocHGlobal(sizeof(int));
+        try
+        {
+            photo.Read(buffer, buffer.Length, read);
+            Assert.Equal(avatar.Length, Marshal.ReadInt32(read));
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(read);
+        }
+        Assert.Equal(avatar, buffer);
+        Assert.Null(_client.ContactManager.GetContactByUri("sip:carol@example.org").GetContactInformation(ciPhotoBitmap));
     }
 
     private class LookupCallback : IContactManagerCallback
