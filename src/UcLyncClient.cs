@@ -190,7 +190,7 @@ public class UcLyncClient : LyncClient, ILyncClient
             }
 
             if (_isConnectedChanged) {
-                await _contactManager.SetClientConnectedStateAsync(_wasConnected);
+                await _contactManager.SetClientConnectedStateAsync(_isConnected);
             }
 
             // A change of _wasConnected happens only on the very first connect; in that case no

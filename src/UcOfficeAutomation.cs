@@ -150,7 +150,10 @@ public class UcOfficeAutomation : IAutomation
         switch (conversationModes) {
             case AutomationModalities.AutomationModality_AudioVideo:
             case AutomationModalities.AutomationModality_PhoneAudio:
-                string phoneNumber = phoneNumbers.First();
+                string phoneNumber = phoneNumbers.FirstOrDefault();
+                if (phoneNumber == null) {
+                    break;
+                }
                 _logger.Info($"Place call to: {phoneNumber}");
                 _officeIntegration.PlaceCall(phoneNumber);
                 break;
@@ -163,7 +166,7 @@ public class UcOfficeAutomation : IAutomation
                         _officeIntegration.ShowChatSession(jabberIds[0]);
                         break;
                     case > 1:
-                        _officeIntegration.CreateMultiUserChatSessionAsync("Test", jabberIds);
+                        _officeIntegration.CreateMultiUserChatSessionAsync(string.Join(", ", jabberIds), jabberIds);
                         break;
                 }
                 break;

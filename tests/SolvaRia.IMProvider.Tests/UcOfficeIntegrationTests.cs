@@ -68,7 +68,8 @@ public class UcOfficeIntegrationTests
         await _integration.UpdateConnectionStateAsync(true);
         Assert.Equal(new[] { "SignedIn->SignedIn" }, states);
         Assert.Equal(ClientState.SignedIn, _client.State);
-        Assert.Contains(SearchProviderStatusType.SearchProviderStateWorking, statuses);
+        Assert.Equal(new[] { SearchProviderStatusType.SearchProviderStateWorking, SearchProviderStatusType.SearchProviderStateNotWorking,
+            SearchProviderStatusType.SearchProviderStateWorking }, statuses);
         Assert.Equal(ContactAvailability.ucAvailabilityFree, bob.GetContactInformation(ciAvailability));
     }
 
@@ -127,6 +128,7 @@ public class UcOfficeIntegrationTests
             new[] { AutomationModalitySettings.AutomationModality_PhoneNumber }, new object[] { "+49 30 555" });
         automation.StartConversation(AutomationModalities.AutomationModality_AudioVideo, bob,
             Array.Empty<AutomationModalitySettings>(), Array.Empty<object>());
+        automation.StartConversation(AutomationModalities.AutomationModality_PhoneAudio, new[] { "sip:carol@example.org" }, null, null);
 
         Assert.Equal(new[] { "chat bob@example.org", "group chat bob@example.org carol@example.org", "call +49 30 555", "call 201" },
             _controller.Actions);
