@@ -31,8 +31,8 @@ public class UcOfficeContactInformationDictionary : ContactInformationDictionary
     {
         get
         {
-            _dictionary.TryGetValue(key, out var value1);
-            return value1;
+            _dictionary.TryGetValue(key, out var value);
+            return value;
         }
     }
 

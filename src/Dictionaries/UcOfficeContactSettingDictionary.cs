@@ -30,8 +30,8 @@ public class UcOfficeContactSettingDictionary : ContactSettingDictionary
     {
         get
         {
-            _dictionary.TryGetValue(key, out var value1);
-            return value1;
+            _dictionary.TryGetValue(key, out var value);
+            return value;
         }
     }
 
