@@ -53,7 +53,7 @@ public class UcLyncClient : LyncClient, ILyncClient
     /// <summary>
     /// Null until the first successful connect creates the self object.
     /// </summary>
-    public string Uri => ((ISelf)Self)?.Contact.Uri;
+    public string Uri => Self?.Contact.Uri;
     public Self Self => _self;
     public ContactManager ContactManager => _contactManager;
     public ContactManager PrivateContactManager => _contactManager;
@@ -131,7 +131,7 @@ public class UcLyncClient : LyncClient, ILyncClient
     /// connected both old and new states stay SignedIn. Example: false, true, false gives Out to
     /// In, then In to In.
     /// </summary>
-    private void SetConnectionState(in bool isConnected)
+    private void SetConnectionState(bool isConnected)
     {
         // Old state must be taken before the flags are overwritten below.
         _oldClientState = _isConnected || _wasConnected ? ClientState.SignedIn : ClientState.SignedOut;

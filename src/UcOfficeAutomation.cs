@@ -158,10 +158,9 @@ public class UcOfficeAutomation : IAutomation
                 _officeIntegration.PlaceCall(phoneNumber);
                 break;
             case AutomationModalities.AutomationModality_IM:
-                int jabberIdCount = jabberIds.Count;
                 // Zero resolved ids opens nothing; one opens a direct chat; more open a group
                 // chat.
-                switch (jabberIdCount) {
+                switch (jabberIds.Count) {
                     case 1:
                         _officeIntegration.ShowChatSession(jabberIds[0]);
                         break;

@@ -158,9 +158,7 @@ namespace SolvaRia.IMProvider
             foreach (var contactInformationType in contactInformationTypes)
                 try
                 {
-                    dynamic obj = GetContactInformation(contactInformationType);
-
-                    contactInformationDictionary.AddValue(contactInformationType, obj);
+                    contactInformationDictionary.AddValue(contactInformationType, GetContactInformation(contactInformationType));
                 }
                 catch (Exception)
                 {
@@ -382,13 +380,11 @@ namespace SolvaRia.IMProvider
 
             // Busy maps to busy and Free maps to free. Any other telephony state, including
             // unknown ones, is shown as offline.
-            var telephonyAvailability = ucOfficeUser.TelephonyAvailability == Models.TelephonyAvailability.Busy
+            return ucOfficeUser.TelephonyAvailability == Models.TelephonyAvailability.Busy
                 ? ContactAvailability.ucAvailabilityBusy
                 : ucOfficeUser.TelephonyAvailability == Models.TelephonyAvailability.Free
                     ? ContactAvailability.ucAvailabilityFree
                     : ContactAvailability.ucAvailabilityOffline;
-
-            return telephonyAvailability;
         }
 
         /// <summary>
